@@ -1,0 +1,34 @@
+using System;
+using Microsoft.Xna.Framework;
+
+
+using TalmeLix;
+
+namespace PininRodizo.Bases
+{
+	/// <summary>
+	/// The RODI base builds robots and dinos.
+	/// </summary>
+	class Laboratory : PRBaseBase
+	{
+		public Laboratory ()
+		{
+			this.Type = BaseType.RODI;
+		}
+		
+		public override Menu GetBuildMenu ()
+		{
+			Menu ret = new Menu(); 
+			// The -1 rect is replaced by AutoSize once the items are added.
+			Rectangle rect = new Rectangle(-1, -1, -1, -1);
+			
+			ret.Initialize(MenuManager.Get().Sprites, MenuManager.Get().MenuTex, MenuManager.Get().Font, rect);
+			ret.AddItem(new MenuItem("Build Robot", "CreateUnit", "Robot"));
+			ret.AddItem(new MenuItem("Breed Dino", "CreateUnit", "Dino"));
+			ret.AddItem(new MenuItem("Cancel", "Cancel", ""));
+			ret.AutoSize ();
+			
+			return ret;
+		}
+	}
+}
