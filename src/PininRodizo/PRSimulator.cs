@@ -51,6 +51,7 @@ namespace PininRodizo
         public void SetupGame()
         {
             AllPlayers.Clear();
+            ActivePlayer = 0;
             for (int i = 0; i < NumberOfPlayers; i++)
             {
                 PRPlayer p = new PRPlayer();
@@ -64,7 +65,7 @@ namespace PininRodizo
         {
             // Back on the first gamepad returns to the main menu from any state.
             if (Microsoft.Xna.Framework.Input.GamePad.GetState(Microsoft.Xna.Framework.PlayerIndex.One).Buttons.Back == Microsoft.Xna.Framework.Input.ButtonState.Pressed)
-                PRStateMasta.Get().CurrentState = GameState.MAIN_MENU;
+                PRStateMasta.Get().ReturnToMainMenu();
 
             if (AllPlayers.Count > 0)
                 AllPlayers[ActivePlayer].Update();

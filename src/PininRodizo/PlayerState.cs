@@ -1,0 +1,13 @@
+namespace PininRodizo
+{
+    /// <summary>
+    /// What the active player's input is doing.
+    /// </summary>
+    enum PlayerState
+    {
+        BROWSING_MAP,
+        MOVEMENT,
+        ATTACKING,
+        SUBMENU,
+    }
+}
