@@ -127,7 +127,6 @@ namespace Microsoft.Xna.Framework
     public class GameTime
     {
         public TimeSpan TotalGameTime { get; internal set; }
-        public TimeSpan ElapsedGameTime { get; internal set; }
     }
 
     public class GraphicsDeviceManager
@@ -154,7 +153,7 @@ namespace Microsoft.Xna.Framework
     public class Game : IDisposable
     {
         internal GraphicsDeviceManager GraphicsManager;
-        private GameTime Time = new GameTime();
+        private GameTime Time;
         private bool Exiting;
         private int Frame;
         private List<string> LastPrinted = new List<string>();
@@ -196,7 +195,6 @@ namespace Microsoft.Xna.Framework
         {
             GamePad.SetState(pads);
             Time = new GameTime();
-            Time.ElapsedGameTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
             Time.TotalGameTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond * ++Frame / 60);
             GraphicsDevice.DrawCalls.Clear();
             Update(Time);

@@ -15,16 +15,12 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         None,
         AlphaBlend,
-        Additive,
     }
 
     public enum SpriteSortMode
     {
         Deferred,
         Immediate,
-        Texture,
-        BackToFront,
-        FrontToBack,
     }
 
     public enum SaveStateMode
@@ -46,7 +42,6 @@ namespace Microsoft.Xna.Framework.Graphics
     public enum TextureFilter
     {
         None,
-        Point,
         Linear,
     }
 
@@ -168,7 +163,6 @@ namespace Microsoft.Xna.Framework.Graphics
     /// </summary>
     public class SpriteFont
     {
-        internal string Name;
         private float CharWidth;
         private float LineHeight;
 
@@ -178,7 +172,6 @@ namespace Microsoft.Xna.Framework.Graphics
             float pixels = (float)asset.Element("Size") * 96 / 72;
             CharWidth = (float)Math.Ceiling(pixels * 0.6f) + (float)asset.Element("Spacing");
             LineHeight = (float)Math.Ceiling(pixels * 1.2f);
-            Name = Path.GetFileNameWithoutExtension(filename);
         }
 
         public Vector2 MeasureString(string text)
