@@ -153,7 +153,6 @@ namespace Microsoft.Xna.Framework
     public class Game : IDisposable
     {
         internal GraphicsDeviceManager GraphicsManager;
-        private GameTime Time;
         private bool Exiting;
         private int Frame;
         private List<string> LastPrinted = new List<string>();
@@ -194,11 +193,11 @@ namespace Microsoft.Xna.Framework
         public void Tick(string pads)
         {
             GamePad.SetState(pads);
-            Time = new GameTime();
-            Time.TotalGameTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond * ++Frame / 60);
+            GameTime time = new GameTime();
+            time.TotalGameTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond * ++Frame / 60);
             GraphicsDevice.DrawCalls.Clear();
-            Update(Time);
-            Draw(Time);
+            Update(time);
+            Draw(time);
             if (!GraphicsDevice.DrawCalls.SequenceEqual(LastPrinted))
             {
                 Console.WriteLine("Frame " + Frame);
