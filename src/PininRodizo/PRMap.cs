@@ -216,6 +216,7 @@ namespace PininRodizo
                         break;
                 }
             }
+            reader.Close();
             #endregion
 
             if (!System.IO.File.Exists(bitmapFile))
@@ -254,6 +255,7 @@ namespace PininRodizo
 
             this.Width = bitmap.Width;
             this.Height = bitmap.Height;
+            bitmap.Dispose();
             this.Tile = new TerrainType[this.Width, this.Height];
             // Bases are reset here, but AllUnits is not, so units from any earlier load on this
             // instance would remain.
@@ -365,6 +367,7 @@ namespace PininRodizo
                     }
                 }
             }
+            reader.Close();
 
             // Add neutral bases
             for (int y = 0; y < this.Height; y++)

@@ -189,8 +189,8 @@ namespace PininRodizo
             Device.DepthStencilBuffer = bkBuffer;
             Device.Clear(Color.Black);
             // Point filtering with no blending keeps enlarged tile pixels sharp; it is set after
-            // Begin so it overrides the batch's sampler state.
-            Sprites.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None);
+            // an immediate Begin, which has already applied the batch's sampler state.
+            Sprites.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.None);
             Device.SamplerStates[0].MagFilter = TextureFilter.None;
             DestRect.Width = MapWidth * (int)BoardScale;
             DestRect.Height = MapHeight * (int)BoardScale;
@@ -241,10 +241,11 @@ namespace PininRodizo
         {
             PRMap GameMap = PRMap.CurrentMap;
             // One batch per player, because the shader colours are set per batch; each pass draws
-            // only the bases owned by that player.
+            // only the bases owned by that player. The batch is immediate so that the effect begun
+            // after it, not the batch's own shader, draws the sprites.
             for (int p = 0; p < PRSimulator.Get().NumberOfPlayers; p++)
             {
-                Sprites.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                Sprites.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
                 PlayerColorEffect.Parameters["playerPrimary"].SetValue(PlayerPrimary[p]);
                 PlayerColorEffect.Parameters["playerSecondary"].SetValue(PlayerSecondary[p]);
                 PlayerColorEffect.Begin();
@@ -283,7 +284,7 @@ namespace PininRodizo
             // are drawn last, raised by SpriteSelectionOffset.
             for (int p = 0; p < PRSimulator.Get().NumberOfPlayers; p++)
             {
-                Sprites.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                Sprites.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
                 PlayerColorEffect.Parameters["playerPrimary"].SetValue(PlayerPrimary[p]);
                 PlayerColorEffect.Parameters["playerSecondary"].SetValue(PlayerSecondary[p]);
                 PlayerColorEffect.Begin();
@@ -353,19 +354,21 @@ namespace PininRodizo
                 int count = 0;
                 bool ready = false;
                 // Walks backwards so the first unit of the group is drawn last and ends up on top.
-                // j - g stays in 0..2, within the offset arrays.
+                // j - g stays in 0..2, within the offset arrays. Only units of the run that starts
+                // at g are drawn.
                 for (int j = g + MaxSpritesPerStack - 1; j >= g; j--)
                 {
                     if (j < list.Count)
                     {
-                        if (list[j].Type == type)
+                        if (list.GetRange(g, j - g + 1).TrueForAll(u => u.Type == type))
                         {
                             count++;
                             DestRect.X = (int)list[j].X * TileWidth + SpriteXOffsets[j - g];
                             DestRect.Y = (int)list[j].Y * TileHeight + SpriteYOffsets[j - g];
                             // Shifts each group sideways. For example, with 2 groups the shifts
-                            // are -1 and +1 times SpriteOffCenterDistance, so -6 and +6 pixels.
-                            DestRect.X += (l * whatever - whatever / 2) * SpriteOffCenterDistance;
+                            // are -1 and +1 times SpriteOffCenterDistance, so -6 and +6 pixels,
+                            // and with 3 groups -12, 0 and +12 pixels.
+                            DestRect.X += (2 * l - (whatever - 1)) * SpriteOffCenterDistance;
                             DestRect.Y +=  selected? SpriteSelectionOffset : 0;
                             Sprites.Draw(UnitTex[(int)type], DestRect, list[j].Ready ? SpriteReadyColor : SpriteUnreadyColor);
                             ready |= list[j].Ready;
@@ -390,7 +393,7 @@ namespace PininRodizo
                     Vector2 v = new Vector2();
                     v.X = (int)list[0].X * TileWidth + StackSizeXOffset;
                     v.Y = (int)list[0].Y * TileHeight + StackSizeYOffset;
-                    v.X += (l * whatever - whatever / 2) * SpriteOffCenterDistance;
+                    v.X += (2 * l - (whatever - 1)) * SpriteOffCenterDistance;
                     v.Y += selected ? SpriteSelectionOffset : 0;
                     Sprites.DrawString(Font, count.ToString(), v, ready ? SpriteReadyColor : SpriteUnreadyColor);
                 }
@@ -403,7 +406,7 @@ namespace PininRodizo
         }
         public void DrawHUD()
         {
-            Sprites.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            Sprites.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
             PlayerColorEffect.Parameters["playerPrimary"].SetValue(PlayerPrimary[PRSimulator.Get().ActivePlayer]);
             PlayerColorEffect.Parameters["playerSecondary"].SetValue(PlayerSecondary[PRSimulator.Get().ActivePlayer]);
             PlayerColorEffect.Begin();

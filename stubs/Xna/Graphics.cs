@@ -129,6 +129,13 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             Array.Copy(Pixels, data, Pixels.Length);
         }
+
+        /// <summary>
+        /// Stand-in: there is no device memory to release.
+        /// </summary>
+        public void Dispose()
+        {
+        }
     }
 
     public class RenderTarget2D

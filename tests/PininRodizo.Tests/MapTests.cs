@@ -243,6 +243,15 @@ namespace PininRodizo.Tests
             Assert.Equal(3, calls.Count(c => c.StartsWith("Sprite Textures/Ninja16")));
             Assert.Contains("String \"4\" {X:44 Y:79} {R:255 G:255 B:255 A:255}", calls);
             Assert.DoesNotContain(calls, c => c.StartsWith("String \"1\""));
+
+            Add(new PRBaseUnit(), 0, 0, 0);
+            Add(new Robot(), 0, 0, 0);
+            Add(new Ninja(), 0, 0, 0);
+            Game.Tick("");
+            calls = PininRodizoGame.Device.DrawCalls;
+            Assert.Contains(calls, c => c.StartsWith("Sprite Textures/Pirate16 {X:-6 Y:11 "));
+            Assert.Contains(calls, c => c.StartsWith("Sprite Textures/Ninja16 {X:6 Y:11 "));
+            Assert.Contains(calls, c => c.StartsWith("Sprite Textures/Robot16 {X:18 Y:11 "));
         }
     }
 }
