@@ -210,12 +210,18 @@ namespace TalmeLix
                     return false;
                 }
             }
-            // Open, serialize and close are outside any try, so an error here throws rather than
-            // returning false.
+            // Open and serialize are outside any catch, so an error here throws rather than
+            // returning false; the file is closed either way.
             FileStream file = File.Open(saveDirectory, FileMode.OpenOrCreate);
-            XmlSerializer serializer = new XmlSerializer(typeof(SaveableData));
-            serializer.Serialize(file, Data);
-            file.Close();
+            try
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(SaveableData));
+                serializer.Serialize(file, Data);
+            }
+            finally
+            {
+                file.Close();
+            }
             return true;
         }
         public bool LoadData()
@@ -227,9 +233,15 @@ namespace TalmeLix
                 return false;
             }
             FileStream file = File.Open(saveDirectory, FileMode.Open, FileAccess.Read);
-            XmlSerializer deserializer = new XmlSerializer(typeof(SaveableData));
-            Data = (SaveableData)deserializer.Deserialize(file);
-            file.Close();
+            try
+            {
+                XmlSerializer deserializer = new XmlSerializer(typeof(SaveableData));
+                Data = (SaveableData)deserializer.Deserialize(file);
+            }
+            finally
+            {
+                file.Close();
+            }
             return true;
         }
     }

@@ -213,7 +213,7 @@ namespace TalmeLix
             // After removal the cursor is wrapped into range. With one remaining row, CursorMaxY
             // is 0 and the cursor goes back to row 0.
             if (CursorMaxY > 0)
-                CursorPosY %= CursorMaxY;
+                CursorPosY %= CursorMaxY + 1;
             else
                 CursorPosY = 0;
         }

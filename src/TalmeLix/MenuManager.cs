@@ -88,6 +88,7 @@ namespace TalmeLix
                             m.AutoSize();                        
 
                         m = new Menu();
+                        item = null;
 
                         Rectangle bounds = new Rectangle();
 
@@ -331,6 +332,7 @@ namespace TalmeLix
                     }
                 }
             }
+            reader.Close();
             // Sizes the last menu in the file, which no following Menu element triggers.
             if (m != null)
                 m.AutoSize();

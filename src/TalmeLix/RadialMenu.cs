@@ -74,8 +74,8 @@ namespace TalmeLix
                 rect.X = left;
                 MenuRects.Add(rect);
             }
-            // MenuRect is never resized here, so the description rectangle is placed relative to
-            // an empty rectangle at the origin.
+            // MenuRect covers the area the items fill, so the description goes centred below it.
+            MenuRect = new Rectangle(0, 0, menuWidth, menuHeight);
             DescriptionRect = new Rectangle(MenuRect.X + MenuRect.Width / 2 - 150, MenuRect.Bottom, 300, 100);
         }
 
@@ -157,17 +157,17 @@ namespace TalmeLix
             {
                 CursorPosY = 0;
             }
-            else if (right && Items.Count > 1)
-            {
-                CursorPosY = 1;
-            }
-            else if (down && Items.Count > 2)
+            else if (right && Items.Count > 2)
             {
                 CursorPosY = 2;
             }
-            else if (up && Items.Count > 3)
+            else if (down && Items.Count > 3)
             {
                 CursorPosY = 3;
+            }
+            else if (up && Items.Count > 1)
+            {
+                CursorPosY = 1;
             }
             // This throws if the menu has no items. The cursor is also not checked against the
             // item count after removals.

@@ -44,16 +44,37 @@ namespace PininRodizo.Tests
         {
             RadialMenu menu = new RadialMenu();
             foreach (string text in new[] { "First", "Second", "Third", "Fourth" })
-                menu.AddItem(new MenuItem(text, "", text));
+                menu.AddItem(new MenuItem(text, "", text, text + " help", "", -1, -1, -2, -2));
             menu.AutoSize();
             menu.Draw(PininRodizoGame.Time);
             Vector2 first = StringAt("First"), second = StringAt("Second"), third = StringAt("Third"), fourth = StringAt("Fourth");
             Assert.True(first.X < second.X && second.X < third.X);
             Assert.True(second.Y < first.Y && first.Y < fourth.Y);
+            Assert.Equal(new Vector2(122, 336), StringAt("First help"));
 
-            GamePad.SetState("");
-            Assert.Null(menu.Update(PininRodizoGame.Time));
-            GamePad.SetState("Down A");
+            foreach (string[] pick in new[] { new[] { "Down", "Fourth" }, new[] { "Right", "Third" }, new[] { "Up", "Second" } })
+            {
+                GamePad.SetState("");
+                Assert.Null(menu.Update(PininRodizoGame.Time));
+                GamePad.SetState(pick[0] + " A");
+                Assert.Equal(pick[1], menu.Update(PininRodizoGame.Time).Text);
+            }
+        }
+
+        [Fact]
+        public void RemovingAnItemKeepsTheCursorOnARowThatIsLeft()
+        {
+            Menu menu = new Menu();
+            menu.Initialize(MenuManager.Get().Sprites, MenuManager.Get().MenuTex, MenuManager.Get().Font, new Rectangle(-1, -1, -1, -1));
+            foreach (string text in new[] { "First", "Second", "Third", "Fourth" })
+                menu.AddItem(new MenuItem(text, "", text));
+            foreach (string frame in new[] { "", "Down", "", "Down", "" })
+            {
+                GamePad.SetState(frame);
+                menu.Update(PininRodizoGame.Time);
+            }
+            menu.RemoveItem(menu.GetItem(3));
+            GamePad.SetState("A");
             Assert.Equal("Third", menu.Update(PininRodizoGame.Time).Text);
         }
 
