@@ -360,7 +360,7 @@ namespace PininRodizo
                 {
                     if (j < list.Count)
                     {
-                        if (list.GetRange(g, j - g + 1).TrueForAll(u => u.Type == type))
+                        if (list.FindIndex(g, j - g + 1, u => u.Type != type) < 0)
                         {
                             count++;
                             DestRect.X = (int)list[j].X * TileWidth + SpriteXOffsets[j - g];
