@@ -176,7 +176,7 @@ namespace TalmeLix
             // AUTO on the X axis becomes NONE, so by default an item matches every column.
             if (item.SelectX == (int)ESel.AUTO)
             {
-                item.SelectX = -1;
+                item.SelectX = (int)ESel.NONE;
             }
 
             if (item.SelectY == (int)ESel.AUTO)

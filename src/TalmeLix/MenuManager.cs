@@ -104,14 +104,14 @@ namespace TalmeLix
                                 // "Center" is stored as -2 in the position fields; a plain number
                                 // must parse as an integer or Convert throws.
                                 if (reader.Value == "Center")
-                                    bounds.X = -2;
+                                    bounds.X = (int)Menu.EPos.CENTER;
                                 else
                                     bounds.X = Convert.ToInt32(reader.Value);
                             }
                             else if (reader.Name == "Y")
                             {
                                 if (reader.Value == "Center")
-                                    bounds.Y = -2;
+                                    bounds.Y = (int)Menu.EPos.CENTER;
                                 else
                                     bounds.Y = Convert.ToInt32(reader.Value);
                             }
@@ -120,14 +120,14 @@ namespace TalmeLix
                                 // "Auto" is stored as -1 in the size fields, and an absent Width
                                 // or Height stays 0.
                                 if (reader.Value == "Auto")
-                                    bounds.Width = -1;
+                                    bounds.Width = (int)Menu.EPos.AUTO;
                                 else
                                     bounds.Width = Convert.ToInt32(reader.Value);
                             }
                             else if (reader.Name == "Height")
                             {
                                 if (reader.Value == "Auto")
-                                    bounds.Height = -1;
+                                    bounds.Height = (int)Menu.EPos.AUTO;
                                 else
                                     bounds.Height = Convert.ToInt32(reader.Value);
                             }
@@ -161,10 +161,10 @@ namespace TalmeLix
                         string data = "";
                         string desc = "";
                         string itemLock = "";
-                        int itemX = -1;
-                        int itemY = -1;
-                        int selectX = -2;
-                        int selectY = -2;
+                        int itemX = (int)Menu.EPos.AUTO;
+                        int itemY = (int)Menu.EPos.AUTO;
+                        int selectX = (int)Menu.ESel.AUTO;
+                        int selectY = (int)Menu.ESel.AUTO;
 
                         while (reader.MoveToNextAttribute())
                         {
@@ -183,14 +183,14 @@ namespace TalmeLix
                             else if (reader.Name == "X")
                             {
                                 if (reader.Value == "Center")
-                                    itemX = -2;
+                                    itemX = (int)Menu.EPos.CENTER;
                                 else
                                     itemX = Convert.ToInt32(reader.Value);
                             }
                             else if (reader.Name == "Y")
                             {
                                 if (reader.Value == "Center")
-                                    itemY = -2;
+                                    itemY = (int)Menu.EPos.CENTER;
                                 else
                                     itemY = Convert.ToInt32(reader.Value);
                             }
@@ -198,8 +198,8 @@ namespace TalmeLix
                             {
                                 if (reader.Value == "None")
                                 {
-                                    selectX = -1;
-                                    selectY = -1;
+                                    selectX = (int)Menu.ESel.NONE;
+                                    selectY = (int)Menu.ESel.NONE;
                                 }
                                 else
                                 {
@@ -308,14 +308,14 @@ namespace TalmeLix
                             if (reader.Name == "X")
                             {
                                 if (reader.Value == "Center")
-                                    x = -2;
+                                    x = (int)Menu.EPos.CENTER;
                                 else
                                     x = Convert.ToInt32(reader.Value);
                             }
                             else if (reader.Name == "Y")
                             {
                                 if (reader.Value == "Center")
-                                    y = -2;
+                                    y = (int)Menu.EPos.CENTER;
                                 else
                                     y = Convert.ToInt32(reader.Value);
                             }
