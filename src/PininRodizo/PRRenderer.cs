@@ -91,7 +91,7 @@ namespace PininRodizo
             TileTex[3] = Cont.Load<Texture2D>("Textures\\BaseTile");
 
             // Index is the unit type cast to int, so this order must match UnitType.
-            UnitTex = new Texture2D[5];
+            UnitTex = new Texture2D[(int)UnitType.COUNT];
             UnitTex[0] = Cont.Load<Texture2D>("Textures\\Pirate16");
             UnitTex[1] = Cont.Load<Texture2D>("Textures\\Ninja16");
             UnitTex[2] = Cont.Load<Texture2D>("Textures\\Robot16");
@@ -170,12 +170,12 @@ namespace PininRodizo
             // Largest whole scale whose map height is still under ViewHeight; e.g. a 320-pixel map
             // gives 2, since 3 × 320 = 960 ≥ 720. The minimum is 1 even if the map is already
             // taller. Width is not checked.
-            float bigtest = 1;
-            while (MapHeight * (bigtest + 1) < ViewHeight)
+            float scale = 1;
+            while (MapHeight * (scale + 1) < ViewHeight)
             {
-                bigtest++;
+                scale++;
             }
-            BoardScale = bigtest;
+            BoardScale = scale;
         }
         public void Draw()
         {
@@ -250,16 +250,16 @@ namespace PininRodizo
                 PlayerColorEffect.Parameters["playerSecondary"].SetValue(PlayerSecondary[p]);
                 PlayerColorEffect.Begin();
                 PlayerColorEffect.CurrentTechnique.Passes[0].Begin();        
-                DestRect.Width = (int)TileWidth;
-                DestRect.Height = (int)TileHeight;
+                DestRect.Width = TileWidth;
+                DestRect.Height = TileHeight;
                 for (int i = 0; i < GameMap.AllBases.Count; i++)
                 {
                     if (GameMap.AllBases[i].Owner != null)
                     {
                         if (GameMap.AllBases[i].Owner.Index == p)
                         {
-                            DestRect.X = (int)(GameMap.AllBases[i].X * TileWidth);
-                            DestRect.Y = (int)(GameMap.AllBases[i].Y * TileHeight);
+                            DestRect.X = GameMap.AllBases[i].X * TileWidth;
+                            DestRect.Y = GameMap.AllBases[i].Y * TileHeight;
                             Sprites.Draw(BaseTex[(int)GameMap.AllBases[i].Type], DestRect, Color.White);
                         }
                     }
@@ -274,8 +274,8 @@ namespace PininRodizo
             {
                 if (GameMap.AllBases[i].Owner == null)
                 {
-                    DestRect.X = (int)(GameMap.AllBases[i].X * TileWidth);
-                    DestRect.Y = (int)(GameMap.AllBases[i].Y * TileHeight);
+                    DestRect.X = GameMap.AllBases[i].X * TileWidth;
+                    DestRect.Y = GameMap.AllBases[i].Y * TileHeight;
                     Sprites.Draw(BaseTex[0], DestRect, Color.White);
                 }
             }
@@ -289,8 +289,8 @@ namespace PininRodizo
                 PlayerColorEffect.Parameters["playerSecondary"].SetValue(PlayerSecondary[p]);
                 PlayerColorEffect.Begin();
                 PlayerColorEffect.CurrentTechnique.Passes[0].Begin();
-                DestRect.Width = (int)UnitTex[0].Width;
-                DestRect.Height = (int)UnitTex[0].Height;
+                DestRect.Width = UnitTex[0].Width;
+                DestRect.Height = UnitTex[0].Height;
                 List<PRBaseUnit> toRender = new List<PRBaseUnit>();
                 for (int y = 0; y < GameMap.Height; y++)
                 {
@@ -337,19 +337,19 @@ namespace PininRodizo
 
             UnitType type = list[0].Type;
             // Counts runs of equal type, so the same type split by another becomes two groups.
-            int whatever = 1;
+            int groupCount = 1;
             int index;
             for (index = 0; index < list.Count; index++)
             {
                 if (list[index].Type != type)
                 {
-                    whatever++;
+                    groupCount++;
                     type = list[index].Type;
                 }
             }
             type = list[0].Type;
             int g = 0;
-            for (int l = 0; l < whatever; l++)
+            for (int l = 0; l < groupCount; l++)
             {
                 int count = 0;
                 bool ready = false;
@@ -363,12 +363,12 @@ namespace PininRodizo
                         if (list.FindIndex(g, j - g + 1, u => u.Type != type) < 0)
                         {
                             count++;
-                            DestRect.X = (int)list[j].X * TileWidth + SpriteXOffsets[j - g];
-                            DestRect.Y = (int)list[j].Y * TileHeight + SpriteYOffsets[j - g];
+                            DestRect.X = list[j].X * TileWidth + SpriteXOffsets[j - g];
+                            DestRect.Y = list[j].Y * TileHeight + SpriteYOffsets[j - g];
                             // Shifts each group sideways. For example, with 2 groups the shifts
                             // are -1 and +1 times SpriteOffCenterDistance, so -6 and +6 pixels,
                             // and with 3 groups -12, 0 and +12 pixels.
-                            DestRect.X += (2 * l - (whatever - 1)) * SpriteOffCenterDistance;
+                            DestRect.X += (2 * l - (groupCount - 1)) * SpriteOffCenterDistance;
                             DestRect.Y +=  selected? SpriteSelectionOffset : 0;
                             Sprites.Draw(UnitTex[(int)type], DestRect, list[j].Ready ? SpriteReadyColor : SpriteUnreadyColor);
                             ready |= list[j].Ready;
@@ -391,9 +391,9 @@ namespace PininRodizo
                 if (count > MaxSpritesPerStack)
                 {
                     Vector2 v = new Vector2();
-                    v.X = (int)list[0].X * TileWidth + StackSizeXOffset;
-                    v.Y = (int)list[0].Y * TileHeight + StackSizeYOffset;
-                    v.X += (2 * l - (whatever - 1)) * SpriteOffCenterDistance;
+                    v.X = list[0].X * TileWidth + StackSizeXOffset;
+                    v.Y = list[0].Y * TileHeight + StackSizeYOffset;
+                    v.X += (2 * l - (groupCount - 1)) * SpriteOffCenterDistance;
                     v.Y += selected ? SpriteSelectionOffset : 0;
                     Sprites.DrawString(Font, count.ToString(), v, ready ? SpriteReadyColor : SpriteUnreadyColor);
                 }
