@@ -471,20 +471,15 @@ namespace PininRodizo
                     int type = rand.Next(5);
                     switch (type)
                     {
-                        case 0: for (int c = 0; c < 1; c++)
-                                    tmp = new PininRodizo.Bases.Factory();
+                        case 0: tmp = new PininRodizo.Bases.Factory();
                         break;
-                        case 1: for (int c = 0; c < 1; c++)
-                                    tmp = new PininRodizo.Bases.IndianBurial();
+                        case 1: tmp = new PininRodizo.Bases.IndianBurial();
                         break;
-                        case 2: for (int c = 0; c < 1; c++)
-                                    tmp = new PininRodizo.Bases.Laboratory();
+                        case 2: tmp = new PininRodizo.Bases.Laboratory();
                         break;
-                        case 3: for (int c = 0; c < 1; c++)
-                                    tmp = new PininRodizo.Bases.Orphanage();
+                        case 3: tmp = new PininRodizo.Bases.Orphanage();
                         break;
-                        default: for (int c = 0; c < 1; c++)
-                                     tmp = new PininRodizo.Bases.WaterPark();
+                        default: tmp = new PininRodizo.Bases.WaterPark();
                         break;
                     }
                     // tracker has already been incremented, so with two players the owners
@@ -518,7 +513,7 @@ namespace PininRodizo
                     {
                         t++;
 
-                        PRBaseUnit unit = new PRBaseUnit();
+                        PRBaseUnit unit;
                         int type = rand.Next(5);
                         switch (type)
                         {
