@@ -19,12 +19,12 @@ namespace PininRodizo.Units
 
         public override bool CanMoveOnType(TerrainType type)
         {
-            return type != TerrainType.HILL ? true : false;
+            return type != TerrainType.HILL;
         }
 
         public override bool CanAttack(UnitType type)
         {
-            return type == UnitType.NINJA || type == UnitType.ROBOT ? true : false;
+            return type == UnitType.NINJA || type == UnitType.ROBOT;
         }
 
         public override bool CanStackWith(ref List<PRBaseUnit> units)

@@ -25,13 +25,13 @@ namespace PininRodizo.Units
 
         public override bool CanMoveOnType(TerrainType type)
         {
-            return type != TerrainType.WATER && type != TerrainType.HILL ? true : false;
+            return type != TerrainType.WATER && type != TerrainType.HILL;
         }
 
         public override bool CanAttack(UnitType type)
         {
             return overDriven ? false
-                : type == UnitType.ZOMBIE || type == UnitType.DINO ? true : false;
+                : type == UnitType.ZOMBIE || type == UnitType.DINO;
         }
 
         public override bool CanStackWith(ref List<PRBaseUnit> units)
