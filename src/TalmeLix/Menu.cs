@@ -321,7 +321,6 @@ namespace TalmeLix
 
         public override void Draw(GameTime gameTime)
         {
-            double max = gameTime.TotalGameTime.TotalSeconds;
             //Set up the basic drawing paramters
             Sprites.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
 
