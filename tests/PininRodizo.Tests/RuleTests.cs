@@ -5,7 +5,7 @@ using Xunit;
 namespace PininRodizo.Tests
 {
     /// <summary>
-    /// The unit rules and the turn order that the jobs on the map rest on.
+    /// The unit rules and the turn order that play on the map rests on.
     /// </summary>
     public class RuleTests : GameTest
     {

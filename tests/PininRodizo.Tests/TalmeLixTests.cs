@@ -91,16 +91,11 @@ namespace PininRodizo.Tests
             DataCollector data = DataCollector.Get();
             Assert.Equal(0, data.GetInt("Wins"));
             Assert.Equal("", data.GetString("Hero"));
-            Increment("Wins");
+            data.Increment("Wins");
             Assert.Equal(7, data.GetInt("Wins", 7));
-            Increment("Wins");
+            data.Increment("Wins");
             Assert.Equal(8, data.GetInt("Wins"));
             Assert.Equal(8, data.GetInt("Wins", 1));
-        }
-
-        static void Increment(string name)
-        {
-            DataCollector.Get().Increment(name);
         }
 
         [Fact]
